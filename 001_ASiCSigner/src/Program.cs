@@ -116,8 +116,9 @@ exit code, use:
 			try
 			{
 				// As a Windows application the program has no console of its own. It writes to the
-				// parent console when there is one, otherwise it opens a new one.
-				if(!AttachConsole(-1)) AllocConsole();
+				// parent console when there is one, otherwise it opens a new one. Where kernel32.dll
+				// is missing (Mono outside Windows) it already writes to its terminal.
+				try { if(!AttachConsole(-1)) AllocConsole(); } catch(System.TypeLoadException) { }
 				System.Console.WriteLine(System.Environment.NewLine);
 
 				if(args.Length == 1 && IsHelpArgument(args[0]))
