@@ -131,7 +131,7 @@ namespace SignLib.Timestamping
             {
                 var response = (HttpWebResponse)ex.Response;
                 string text = Encoding.UTF8.GetString(read(response)).Trim();
-                throw new WebException("The server " + url.GetLeftPart(UriPartial.Path) + " answered " + (int)response.StatusCode + " " + response.StatusDescription + (text.Length > 0 && text.Length < 300 ? ": " + text : "") + ".");
+                throw new WebException("The server " + url.GetLeftPart(UriPartial.Path) + " answered " + (int)response.StatusCode + " " + response.StatusDescription + (text.Length > 0 && text.Length < 300 ? ": " + text.TrimEnd('.') : "") + ".");
             }
         }
 
