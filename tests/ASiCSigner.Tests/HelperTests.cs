@@ -90,7 +90,7 @@ namespace ASiCSigner.Tests
             }
         }
 
-        static X509Certificate2 Certificate(DateTime notBefore, DateTime notAfter, int keyUsage, params KeyPurposeID[] extendedKeyUsages)
+        internal static X509Certificate2 Certificate(DateTime notBefore, DateTime notAfter, int keyUsage, params KeyPurposeID[] extendedKeyUsages)
         {
             var random = new SecureRandom();
             var keys = new RsaKeyPairGenerator();

@@ -55,6 +55,10 @@ namespace ASiCSigner.Tests
                     Assert.True((int)test[5] == Count(xml, "EncapsulatedOCSPValue"), name);
                     Assert.True((int)test[6] == Count(xml, "EncapsulatedCRLValue"), name);
                     Assert.True((int)test[7] == Count(xml, "ArchiveTimeStamp"), name);
+                    // ASiC Viewer reads the same time stamps and validation data.
+                    var viewer = ASiCViewer.ContainerReader.Open(home.Combine("t.asice"));
+                    Assert.True(viewer.IsValid, name + ": " + viewer.Signers[0].SignatureError);
+                    Assert.Equal("ASiC-E XAdES-B-" + ((string)test[0]).Substring(6), viewer.Signers[0].SignatureFormat);
                 }
             }
         }
@@ -76,6 +80,7 @@ namespace ASiCSigner.Tests
                 AssertExit(0, home.Run("verify", "out.asice"), "(2 signature(s))");
                 Assert.Equal(3, Count(Signature(home.Combine("out.asice"), "META-INF/signatures2.xml"), "ArchiveTimeStamp"));
                 Assert.Equal(2, Count(Signature(home.Combine("out.asice"), "META-INF/signatures2.xml"), "TimeStampValidationData"));
+                Assert.True(ASiCViewer.ContainerReader.Open(home.Combine("out.asice")).IsValid);
 
                 var folder = home.Run("extend", "c", "/config:" + lta);
                 AssertExit(0, folder, "SKIPPED 2.asice (no XAdES-B-LTA signature)");
