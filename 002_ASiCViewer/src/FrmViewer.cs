@@ -30,14 +30,12 @@ namespace ASiCViewer
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
-            AllowDrop = true;
 
             Button buttonSelect = button("...", new Point(700, 10), 45, delegate { selectContainer(); });
             GroupBox groupBoxFiles = new GroupBox { Text = StringEN.groupBoxFiles, Location = new Point(10, 82), Size = new Size(740, 192) };
             listViewFiles.Columns.Add(StringEN.columnFileName, 380);
             listViewFiles.Columns.Add(StringEN.columnFileSize, 100, HorizontalAlignment.Right);
             listViewFiles.Columns.Add(StringEN.columnFileType, 100);
-            listViewFiles.DoubleClick += delegate { run(openFile); };
             groupBoxFiles.Controls.AddRange(new Control[] { listViewFiles,
                 button(StringEN.buttonOpenFile, new Point(620, 22), 110, delegate { run(openFile); }),
                 button(StringEN.buttonSaveFile, new Point(620, 56), 110, delegate { run(saveFile); }),
@@ -60,8 +58,6 @@ namespace ASiCViewer
                 button(StringEN.buttonSaveReport, new Point(10, 604), 130, delegate { run(saveReport); }),
                 button(StringEN.buttonAbout, new Point(150, 604), 100, delegate { run(delegate { new ASiCSigner.FrmAbout().ShowDialog(this); }); }),
                 button(StringEN.buttonQuit, new Point(650, 604), 100, delegate { Close(); }), statusStrip });
-            DragEnter += delegate (object sender, DragEventArgs e) { e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None; };
-            DragDrop += delegate (object sender, DragEventArgs e) { string[] paths = e.Data.GetData(DataFormats.FileDrop) as string[]; if (paths != null && paths.Length > 0) openContainer(paths[0]); };
             if (containerPath != null) Load += delegate { openContainer(containerPath); };
         }
 

@@ -15,21 +15,15 @@ namespace ASiCSigner.Tests
                 return zip.Entries.Select(e => e.FullName).ToArray();
         }
 
-        static void AssertExit(int exitCode, Tuple<int, string> result, string expectedText)
-        {
-            Assert.True(exitCode == result.Item1, "exit code " + result.Item1 + ": " + result.Item2);
-            Assert.Contains(expectedText, result.Item2);
-        }
-
         [Fact]
         public void Help_PrintsUsage_AndAWrongCommandEndsWith2()
         {
             using (var home = new TestHome())
             {
-                AssertExit(0, home.Run("--help"), "Usage:");
-                AssertExit(2, home.Run("sign", "a.txt"), "Unknown command: sign");
-                AssertExit(2, home.Run("create", "out.zip", home.WriteFile("a.txt", "a"), "/config:" + home.Config), "must have the extension .asice or .sce");
-                AssertExit(2, home.Run("create", "out.asice", "a.txt", "/config:" + home.Combine("missing.xml")), "Specified configuration file not exists");
+                TestHome.AssertExit(0, home.Run("--help"), "Usage:");
+                TestHome.AssertExit(2, home.Run("sign", "a.txt"), "Unknown command: sign");
+                TestHome.AssertExit(2, home.Run("create", "out.zip", home.WriteFile("a.txt", "a"), "/config:" + home.Config), "must have the extension .asice or .sce");
+                TestHome.AssertExit(2, home.Run("create", "out.asice", "a.txt", "/config:" + home.Combine("missing.xml")), "Specified configuration file not exists");
             }
         }
 
@@ -38,9 +32,9 @@ namespace ASiCSigner.Tests
         {
             using (var home = new TestHome())
             {
-                AssertExit(0, home.Run("create", "out.asice", home.WriteFile("a.txt", "a"), home.WriteFile("b c.txt", "b"), "/config:" + home.Config), "The container was signed successfully (2 file(s))");
+                TestHome.AssertExit(0, home.Run("create", "out.asice", home.WriteFile("a.txt", "a"), home.WriteFile("b c.txt", "b"), "/config:" + home.Config), "The container was signed successfully (2 file(s))");
                 Assert.Equal(new[] { "mimetype", "a.txt", "b c.txt", "META-INF/signatures1.xml" }, Entries(home.Combine("out.asice")));
-                AssertExit(0, home.Run("verify", "out.asice"), "VALID     out.asice (1 signature(s))");
+                TestHome.AssertExit(0, home.Run("verify", "out.asice"), "VALID     out.asice (1 signature(s))");
             }
         }
 
@@ -51,9 +45,9 @@ namespace ASiCSigner.Tests
             {
                 home.WriteFile("docs/a.txt", "a");
                 home.WriteFile("docs/annexes/b.txt", "b");
-                AssertExit(0, home.Run("create-folder", "docs", "docs.asice", "/config:" + home.Config), "(2 file(s) of the folder)");
+                TestHome.AssertExit(0, home.Run("create-folder", "docs", "docs.asice", "/config:" + home.Config), "(2 file(s) of the folder)");
                 Assert.Contains("annexes/b.txt", Entries(home.Combine("docs.asice")));
-                AssertExit(0, home.Run("verify", "docs.asice"), "VALID");
+                TestHome.AssertExit(0, home.Run("verify", "docs.asice"), "VALID");
             }
         }
 
@@ -66,7 +60,7 @@ namespace ASiCSigner.Tests
                 home.WriteFile("in/report.txt", "2");
                 home.WriteFile("in/notes.txt", "3");
                 Directory.CreateDirectory(home.Combine("out"));
-                AssertExit(0, home.Run("create-each", "in", "out", "/config:" + home.Config), "Processed: 3 of 3");
+                TestHome.AssertExit(0, home.Run("create-each", "in", "out", "/config:" + home.Config), "Processed: 3 of 3");
                 Assert.Equal(new[] { "notes.asice", "report.pdf.asice", "report.txt.asice" }, Directory.GetFiles(home.Combine("out")).Select(Path.GetFileName).OrderBy(n => n).ToArray());
             }
         }
@@ -77,10 +71,10 @@ namespace ASiCSigner.Tests
             using (var home = new TestHome())
             {
                 home.Run("create", "a.asice", home.WriteFile("a.txt", "a"), "/config:" + home.Config);
-                AssertExit(0, home.Run("cosign", "a.asice", "b.asice", "/config:" + home.Config), "The signature was added to the container: b.asice");
-                AssertExit(0, home.Run("cosign", "b.asice", "/config:" + home.Config), "The signature was added");
-                AssertExit(0, home.Run("verify", "a.asice"), "(1 signature(s))");
-                AssertExit(0, home.Run("verify", "b.asice"), "(3 signature(s))");
+                TestHome.AssertExit(0, home.Run("cosign", "a.asice", "b.asice", "/config:" + home.Config), "The signature was added to the container: b.asice");
+                TestHome.AssertExit(0, home.Run("cosign", "b.asice", "/config:" + home.Config), "The signature was added");
+                TestHome.AssertExit(0, home.Run("verify", "a.asice"), "(1 signature(s))");
+                TestHome.AssertExit(0, home.Run("verify", "b.asice"), "(3 signature(s))");
                 Assert.Contains("META-INF/signatures3.xml", Entries(home.Combine("b.asice")));
             }
         }
@@ -93,9 +87,9 @@ namespace ASiCSigner.Tests
                 Directory.CreateDirectory(home.Combine("c"));
                 home.Run("create", "c/1.asice", home.WriteFile("1.txt", "1"), "/config:" + home.Config);
                 home.Run("create", "c/2.sce", home.WriteFile("2.txt", "2"), "/config:" + home.Config);
-                AssertExit(0, home.Run("cosign", "c", "/config:" + home.Config), "Processed: 2 of 2");
+                TestHome.AssertExit(0, home.Run("cosign", "c", "/config:" + home.Config), "Processed: 2 of 2");
                 var verify = home.Run("verify", "c");
-                AssertExit(0, verify, "1.asice (2 signature(s))");
+                TestHome.AssertExit(0, verify, "1.asice (2 signature(s))");
                 Assert.Contains("2.sce (2 signature(s))", verify.Item2);
             }
         }
@@ -111,10 +105,10 @@ namespace ASiCSigner.Tests
                     writer.Write("changed");
                 byte[] changed = File.ReadAllBytes(home.Combine("a.asice"));
 
-                AssertExit(1, home.Run("verify", "a.asice"), "NOT VALID a.asice");
-                AssertExit(1, home.Run("cosign", "a.asice", "/config:" + home.Config), "The container is not co-signed");
+                TestHome.AssertExit(1, home.Run("verify", "a.asice"), "NOT VALID a.asice");
+                TestHome.AssertExit(1, home.Run("cosign", "a.asice", "/config:" + home.Config), "The container is not co-signed");
                 Assert.Equal(changed, File.ReadAllBytes(home.Combine("a.asice")));
-                AssertExit(1, home.Run("verify", home.WriteFile("plain.asice", "not a zip")), "NOT VALID");
+                TestHome.AssertExit(1, home.Run("verify", home.WriteFile("plain.asice", "not a zip")), "NOT VALID");
             }
         }
     }

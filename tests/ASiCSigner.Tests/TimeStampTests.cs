@@ -21,12 +21,6 @@ namespace ASiCSigner.Tests
             return Regex.Matches(xml, "<[a-z0-9]+:" + element + "[ >]").Count;
         }
 
-        static void AssertExit(int exitCode, Tuple<int, string> result, string expectedText)
-        {
-            Assert.True(exitCode == result.Item1, "exit code " + result.Item1 + ": " + result.Item2);
-            Assert.Contains(expectedText, result.Item2);
-        }
-
         [Fact]
         public void Create_TimeStampedLevelsHoldTheTimeStampsCertificatesAndRevocationDataAsked()
         {
@@ -46,8 +40,8 @@ namespace ASiCSigner.Tests
                 foreach (var test in cases)
                 {
                     string config = home.WriteConfig("t.xml", authority.Settings((string)test[0], "RevocationDataType", (string)test[1], "RevocationDataSize", (string)test[2]));
-                    AssertExit(0, home.Run("create", "t.asice", file, "/config:" + config), "The container was signed successfully");
-                    AssertExit(0, home.Run("verify", "t.asice"), "VALID     t.asice");
+                    TestHome.AssertExit(0, home.Run("create", "t.asice", file, "/config:" + config), "The container was signed successfully");
+                    TestHome.AssertExit(0, home.Run("verify", "t.asice"), "VALID     t.asice");
                     string xml = Signature(home.Combine("t.asice"));
                     string name = string.Join(" ", test[0], test[1], test[2]);
                     Assert.True((int)test[3] == Count(xml, "SignatureTimeStamp"), name);
@@ -75,15 +69,15 @@ namespace ASiCSigner.Tests
                 home.Run("cosign", "c/1.asice", "/config:" + lta);
                 home.Run("create", "c/2.asice", home.WriteFile("2.txt", "2"), "/config:" + home.Config);
 
-                AssertExit(0, home.Run("extend", "c/1.asice", "out.asice", "/config:" + lta), "The archive time-stamp was added to the container: out.asice");
-                AssertExit(0, home.Run("extend", "out.asice", "/config:" + lta), "The archive time-stamp was added");
-                AssertExit(0, home.Run("verify", "out.asice"), "(2 signature(s))");
+                TestHome.AssertExit(0, home.Run("extend", "c/1.asice", "out.asice", "/config:" + lta), "The archive time-stamp was added to the container: out.asice");
+                TestHome.AssertExit(0, home.Run("extend", "out.asice", "/config:" + lta), "The archive time-stamp was added");
+                TestHome.AssertExit(0, home.Run("verify", "out.asice"), "(2 signature(s))");
                 Assert.Equal(3, Count(Signature(home.Combine("out.asice"), "META-INF/signatures2.xml"), "ArchiveTimeStamp"));
                 Assert.Equal(2, Count(Signature(home.Combine("out.asice"), "META-INF/signatures2.xml"), "TimeStampValidationData"));
                 Assert.True(ASiCViewer.ContainerReader.Open(home.Combine("out.asice")).IsValid);
 
                 var folder = home.Run("extend", "c", "/config:" + lta);
-                AssertExit(0, folder, "SKIPPED 2.asice (no XAdES-B-LTA signature)");
+                TestHome.AssertExit(0, folder, "SKIPPED 2.asice (no XAdES-B-LTA signature)");
                 Assert.Contains("Processed: 1 of 2, skipped: 1", folder.Item2);
                 Assert.Equal(2, Count(Signature(home.Combine("c", "1.asice")), "ArchiveTimeStamp"));
             }
@@ -101,21 +95,21 @@ namespace ASiCSigner.Tests
 
                 // A wrong password: the server's reason, and the container is left as it was.
                 string wrong = home.WriteConfig("wrong.xml", authority.Settings("XAdES-T", "TimeStampServerPassword", "wrong"));
-                AssertExit(1, home.Run("cosign", "a.asice", "/config:" + wrong), "answered 401 Unauthorized: The user name or the password is not correct.");
+                TestHome.AssertExit(1, home.Run("cosign", "a.asice", "/config:" + wrong), "answered 401 Unauthorized: The user name or the password is not correct.");
                 Assert.Equal(before, File.ReadAllBytes(home.Combine("a.asice")));
-                AssertExit(1, home.Run("create", "b.asice", file, "/config:" + wrong), "401");
+                TestHome.AssertExit(1, home.Run("create", "b.asice", file, "/config:" + wrong), "401");
                 Assert.False(File.Exists(home.Combine("b.asice")));
 
                 // A requested policy comes back in the token.
                 string policy = home.WriteConfig("policy.xml", authority.Settings("XAdES-T", "TimeStampRequiresPolicy", "True", "TimeStampPolicy", "1.3.6.1.4.1.4146.2.3", "TimeStampHashAlgorithm", "SHA512"));
-                AssertExit(0, home.Run("create", "p.asice", file, "/config:" + policy), "signed successfully");
+                TestHome.AssertExit(0, home.Run("create", "p.asice", file, "/config:" + policy), "signed successfully");
                 string token = Regex.Match(Signature(home.Combine("p.asice")), "<xades:EncapsulatedTimeStamp>([^<]*)<").Groups[1].Value;
                 var info = new Org.BouncyCastle.Tsp.TimeStampToken(new Org.BouncyCastle.Cms.CmsSignedData(Convert.FromBase64String(token))).TimeStampInfo;
                 Assert.Equal("1.3.6.1.4.1.4146.2.3", info.Policy);
                 Assert.Equal("2.16.840.1.101.3.4.2.3", info.MessageImprintAlgOid);
 
                 string ftp = home.WriteConfig("ftp.xml", authority.Settings("XAdES-T", "TimeStampServerURL", "ftp://127.0.0.1/tsa"));
-                AssertExit(2, home.Run("create", "f.asice", file, "/config:" + ftp), "the Time Stamp Server URL is not valid. Set it in the Time Stamp Settings.");
+                TestHome.AssertExit(2, home.Run("create", "f.asice", file, "/config:" + ftp), "the Time Stamp Server URL is not valid. Set it in the Time Stamp Settings.");
             }
         }
 
@@ -135,8 +129,8 @@ namespace ASiCSigner.Tests
                     zip.GetEntry("META-INF/signatures1.xml").Delete();
                     using (var writer = new StreamWriter(zip.CreateEntry("META-INF/signatures1.xml").Open())) writer.Write(xml);
                 }
-                AssertExit(0, home.Run("verify", "b.asice"), "VALID");
-                AssertExit(1, home.Run("verify", "a.asice"), "NOT VALID");
+                TestHome.AssertExit(0, home.Run("verify", "b.asice"), "VALID");
+                TestHome.AssertExit(1, home.Run("verify", "a.asice"), "NOT VALID");
             }
         }
     }
