@@ -29,7 +29,7 @@ namespace ASiCSigner.Tests
             Pfx = Path.Combine(folder, "authority", "signer.pfx");
             process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestAuthority.exe") + "\" --port " + port
                 + " --folder \"" + Path.GetDirectoryName(Pfx) + "\" --user " + UserName + " --password " + Password + " --revoked " + revoked)
-            { UseShellExecute = false, RedirectStandardOutput = true });
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             string line = process.StandardOutput.ReadLine();
             if (line == null || !line.StartsWith("Listening"))
             {
