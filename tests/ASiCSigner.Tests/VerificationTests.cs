@@ -8,11 +8,6 @@ namespace ASiCSigner.Tests
     /// <summary>ContainerVerification of containers changed after signing, through the signer that the program builds.</summary>
     public class VerificationTests
     {
-        static void Change(string container, Action<ZipArchive> change)
-        {
-            using (var zip = ZipFile.Open(container, ZipArchiveMode.Update)) change(zip);
-        }
-
         static string ReadEntry(ZipArchive zip, string name)
         {
             using (var reader = new StreamReader(zip.GetEntry(name).Open())) return reader.ReadToEnd();
@@ -45,10 +40,7 @@ namespace ASiCSigner.Tests
                     };
                     foreach (var change in changes)
                     {
-                        string changed = home.Combine("changed.asice");
-                        File.Copy(original, changed, true);
-                        Change(changed, change);
-                        var verification = signer.Verify(changed);
+                        var verification = signer.Verify(home.ChangedCopy(original, change));
                         Assert.False(verification.IsValid);
                         Assert.Equal(1, verification.SignaturesCount);
                         Assert.Contains("not valid", verification.Error);
@@ -57,9 +49,9 @@ namespace ASiCSigner.Tests
                     // A container with only CAdES signatures cannot be verified, and a ZIP without mimetype is not a container.
                     string cades = home.Combine("cades.asice");
                     File.Copy(original, cades);
-                    Change(cades, zip => { zip.GetEntry("META-INF/signatures1.xml").Delete(); zip.CreateEntry("META-INF/signature.p7s"); });
+                    TestHome.Change(cades, zip => { zip.GetEntry("META-INF/signatures1.xml").Delete(); zip.CreateEntry("META-INF/signature.p7s"); });
                     Assert.StartsWith("the container cannot be verified", signer.Verify(cades).Error);
-                    Change(cades, zip => zip.GetEntry("mimetype").Delete());
+                    TestHome.Change(cades, zip => zip.GetEntry("mimetype").Delete());
                     Assert.StartsWith("the container cannot be read", signer.Verify(cades).Error);
                 }
             }

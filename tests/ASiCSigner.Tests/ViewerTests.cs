@@ -23,11 +23,6 @@ namespace ASiCSigner.Tests
             return container;
         }
 
-        static void Change(string container, Action<ZipArchive> change)
-        {
-            using (var zip = ZipFile.Open(container, ZipArchiveMode.Update)) change(zip);
-        }
-
         [Fact]
         public void Open_AContainerWithTwoSignaturesIsValidAndShowsTheirProperties()
         {
@@ -61,42 +56,25 @@ namespace ASiCSigner.Tests
             using (var home = new TestHome())
             {
                 string original = Sign(home, "a.asice");
-                var changes = new Action<ZipArchive>[]
+                ContainerReader changed = ContainerReader.Open(home.ChangedCopy(original, zip => { using (var writer = new StreamWriter(zip.GetEntry("a.txt").Open())) writer.Write("changed"); }));
+                ContainerReader unsigned = ContainerReader.Open(home.ChangedCopy(original, zip => { using (var writer = new StreamWriter(zip.CreateEntry("c.txt").Open())) writer.Write("c"); }));
+                ContainerReader missing = ContainerReader.Open(home.ChangedCopy(original, zip => zip.GetEntry("b.txt").Delete()));
+                foreach (ContainerReader reader in new[] { changed, unsigned, missing })
                 {
-                    zip => { using (var writer = new StreamWriter(zip.GetEntry("a.txt").Open())) writer.Write("changed"); },
-                    zip => { using (var writer = new StreamWriter(zip.CreateEntry("c.txt").Open())) writer.Write("c"); },
-                    zip => zip.GetEntry("b.txt").Delete(),
-                };
-                foreach (var change in changes)
-                {
-                    string container = home.Combine("changed.asice");
-                    File.Copy(original, container, true);
-                    Change(container, change);
-                    ContainerReader reader = ContainerReader.Open(container);
                     Assert.False(reader.IsValid);
                     Assert.StartsWith(StringEN.containerNotValidStatus, reader.Status);
                 }
-                Assert.Equal(new[] { "a.txt" }, Open(home, original, changes[0]).ChangedFiles);
-                SignerInformations unsigned = Open(home, original, changes[1]);
-                Assert.Equal(new[] { "c.txt" }, unsigned.UnsignedFiles);
-                Assert.True(unsigned.SignatureValid);
-                Assert.Equal(StringEN.signatureDoesNotCoverAllFiles, unsigned.SignatureError);
-                SignerInformations missing = Open(home, original, changes[2]);
-                Assert.Equal(new[] { "b.txt" }, missing.MissingFiles);
-                Assert.Contains(StringEN.signatureFilesMissing + "b.txt", missing.SignatureError);
+                Assert.Equal(new[] { "a.txt" }, changed.Signers[0].ChangedFiles);
+                Assert.Equal(new[] { "c.txt" }, unsigned.Signers[0].UnsignedFiles);
+                Assert.True(unsigned.Signers[0].SignatureValid);
+                Assert.Equal(StringEN.signatureDoesNotCoverAllFiles, unsigned.Signers[0].SignatureError);
+                Assert.Equal(new[] { "b.txt" }, missing.Signers[0].MissingFiles);
+                Assert.Contains(StringEN.signatureFilesMissing + "b.txt", missing.Signers[0].SignatureError);
 
                 Assert.StartsWith(StringEN.containerNotValidStatus + StringEN.notZipFile, ContainerReader.Open(home.WriteFile("x.asice", "not a zip")).Status);
-                Change(original, zip => zip.GetEntry("mimetype").Delete());
+                TestHome.Change(original, zip => zip.GetEntry("mimetype").Delete());
                 Assert.Equal(StringEN.notAsicContainer + StringEN.noMimeType, ContainerReader.Open(original).Error);
             }
-        }
-
-        static SignerInformations Open(TestHome home, string original, Action<ZipArchive> change)
-        {
-            string container = home.Combine("changed.asice");
-            File.Copy(original, container, true);
-            Change(container, change);
-            return ContainerReader.Open(container).Signers[0];
         }
 
         [Fact]
@@ -105,7 +83,7 @@ namespace ASiCSigner.Tests
             using (var home = new TestHome())
             {
                 string original = Sign(home, "a.asice");
-                SignerInformations signer = Open(home, original, zip =>
+                SignerInformations signer = ContainerReader.Open(home.ChangedCopy(original, zip =>
                 {
                     string xml;
                     using (var reader = new StreamReader(zip.GetEntry("META-INF/signatures1.xml").Open())) xml = reader.ReadToEnd();
@@ -113,7 +91,7 @@ namespace ASiCSigner.Tests
                     using (var writer = new StreamWriter(zip.CreateEntry("META-INF/signatures1.xml").Open()))
                         writer.Write(xml.Replace("</xades:SignedProperties>", "</xades:SignedProperties><xades:UnsignedProperties><xades:UnsignedSignatureProperties><xades:SignatureTimeStamp>"
                             + "<xades:EncapsulatedTimeStamp>AAAA</xades:EncapsulatedTimeStamp></xades:SignatureTimeStamp></xades:UnsignedSignatureProperties></xades:UnsignedProperties>"));
-                });
+                })).Signers[0];
                 Assert.Single(signer.SignatureTimestamps);
                 Assert.StartsWith(StringEN.timestampNotReadable, signer.SignatureTimestamps[0].Error);
                 Assert.False(signer.SignatureValid);
