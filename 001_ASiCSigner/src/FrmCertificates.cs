@@ -150,7 +150,8 @@ namespace ASiCSigner
                     i_configuration.MicrosoftStoreDigitalCertificateThumbprint = signingCerts[comboBoxCertificates.SelectedIndex - 1].Thumbprint;
                     i_configuration.MicrosoftStoreDigitalCertificateName = signingCerts[comboBoxCertificates.SelectedIndex - 1].GetNameInfo(X509NameType.SimpleName, false);
                     i_configuration.UseSmartCardPIN = checkBoxSmartCardPIN.Checked;
-                    i_configuration.SmartCardPIN = textBoxSmartCardPIN.Text;
+                    // A PIN typed and then left unsaved is not written to the configuration
+                    i_configuration.SmartCardPIN = checkBoxSmartCardPIN.Checked ? textBoxSmartCardPIN.Text : String.Empty;
                 }
                 if (radioButtonPFXCertificate.Checked)
                 {

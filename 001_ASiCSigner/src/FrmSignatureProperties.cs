@@ -140,9 +140,9 @@ namespace ASiCSigner
         /// <summary>Computes the digest of a signature policy document chosen by the user.</summary>
         private void buttonComputePolicyDigest_Click(object sender, System.EventArgs e)
         {
+            System.Windows.Forms.OpenFileDialog dialogOpenFile = new System.Windows.Forms.OpenFileDialog();
             try
             {
-                System.Windows.Forms.OpenFileDialog dialogOpenFile = new System.Windows.Forms.OpenFileDialog();
                 dialogOpenFile.Multiselect = false;
                 dialogOpenFile.Filter = "All files (*.*)|*.*";
                 dialogOpenFile.Title = "Select the signature policy document";
@@ -163,6 +163,10 @@ namespace ASiCSigner
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message, Txt.MsgBox.error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                dialogOpenFile.Dispose();
             }
         }
 

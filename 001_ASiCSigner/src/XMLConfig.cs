@@ -133,12 +133,18 @@ namespace ASiCSigner
         // Add a setting & value item(line) to the XML file without an explanatory comment
         public void SetConfigValue(string name, string value)
         {
-            this.settingsEntries.Add(new SettingsEntry(name, value, string.Empty));
+            this.SetConfigValue(name, value, string.Empty);
         }
 
-        // Add a setting, value & comment item to the XML file
+        // Add a setting, value & comment item to the XML file; a setting that is already there gets the new value
         public void SetConfigValue(string name, string value, string comment)
         {
+            int index = this.settingsEntries.FindIndex(x => x.Name == name);
+            if (index >= 0)
+            {
+                this.settingsEntries[index] = new SettingsEntry(name, value, comment);
+                return;
+            }
             this.settingsEntries.Add(new SettingsEntry(name, value, comment));
         }
 

@@ -41,6 +41,24 @@ namespace ASiCSigner.Tests
         }
 
         [Fact]
+        public void SetConfigValue_ASettingThatWasReadGetsTheNewValue()
+        {
+            using (var home = new TestHome())
+            {
+                string file = home.WriteConfig("set.xml");
+                var xmlConfig = new XMLConfig(file);
+                xmlConfig.ReadConfiguration();
+                xmlConfig.SetConfigValue("SourcePath", "new folder");
+                xmlConfig.SaveConfigFile("saved");
+
+                var settings = new Settings(file);
+                settings.ReadConfiguration();
+                Assert.Equal("new folder", settings.SourcePath);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), "<SourcePath"));
+            }
+        }
+
+        [Fact]
         public void ReadConfiguration_AForeignFileIsRefused()
         {
             using (var home = new TestHome())
