@@ -400,8 +400,8 @@ namespace ASiCSigner
         {
             try
             {
-                FrmCreateCert i_certinicateSignature = new FrmCreateCert();
-                i_certinicateSignature.ShowDialog();
+                FrmCreateCert createCertificateForm = new FrmCreateCert();
+                createCertificateForm.ShowDialog();
                 // The list is reread so a newly created certificate appears, and the saved
                 // settings are then applied to it again.
                 showCertificatesFromStore(comboBoxCertificateStore.Text);

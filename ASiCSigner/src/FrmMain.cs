@@ -446,7 +446,7 @@ namespace ASiCSigner
             }
         }
 
-        void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -472,7 +472,7 @@ namespace ASiCSigner
             }
         }
 
-        void saveToolStripMenuItem_Click_1(object sender, EventArgs e)
+        void saveToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {

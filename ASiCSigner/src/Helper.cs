@@ -289,7 +289,7 @@ namespace ASiCSigner
 
         public static X509Certificate2 GetCertificateFromStore(string store, string thumbprint)
         {
-            X509Store shopStore = new X509Store();
+            X509Store certificateStore = new X509Store();
 
             X509Certificate2Collection certificates = new X509Certificate2Collection();
             try
@@ -297,16 +297,16 @@ namespace ASiCSigner
                 // The store name setting chooses the LocalMachine store; every other value uses
                 // CurrentUser.
                 if (Txt.CertificateStores.Parse(store) == "Local Machine")
-                    shopStore
+                    certificateStore
                         = new X509Store(StoreName.My, StoreLocation.LocalMachine);
                 else
-                    shopStore
+                    certificateStore
                         = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
-                shopStore.Open(OpenFlags.OpenExistingOnly);
+                certificateStore.Open(OpenFlags.OpenExistingOnly);
                 // validOnly is false, so an expired certificate is still found here; its validity
                 // is checked separately in CheckCertificateValidityPeriod.
-                certificates = shopStore.Certificates.Find(
+                certificates = certificateStore.Certificates.Find(
                         X509FindType.FindByThumbprint, thumbprint, false);
 
                 if (certificates.Count == 0)
@@ -323,7 +323,7 @@ namespace ASiCSigner
             finally
             {
                 // Runs even after the early returns. Closing an unopened store is harmless.
-                shopStore.Close();
+                certificateStore.Close();
             }
         }
         #endregion
