@@ -1338,7 +1338,7 @@ namespace ASiCSigner
             {
                 OpenFileDialog openContainerDialog = new OpenFileDialog();
                 openContainerDialog.Multiselect = false;
-                openContainerDialog.Filter = "ASiC-E containers (*.asice;*.sce)|*.asice;*.sce";
+                openContainerDialog.Filter = Txt.ContainerFileFilter;
                 openContainerDialog.Title = "Select the container";
 
                 if (openContainerDialog.ShowDialog() != DialogResult.OK) return;
@@ -1414,7 +1414,7 @@ namespace ASiCSigner
             }
             saveFileDialog.AddExtension = true;
             saveFileDialog.DefaultExt = selectedContainerExtension();
-            saveFileDialog.Filter = "ASiC-E containers (*.asice;*.sce)|*.asice;*.sce";
+            saveFileDialog.Filter = Txt.ContainerFileFilter;
             // The overwrite question is asked by verifyDestinationContainer when the operation
             // starts, where an existing source is exempt.
             saveFileDialog.OverwritePrompt = false;
@@ -1559,7 +1559,7 @@ namespace ASiCSigner
 
         static string getViewerPath()
         {
-            string viewerPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ASiC Viewer.exe");
+            string viewerPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), Txt.ViewerExecutable);
             if (!File.Exists(viewerPath)) return null;
 
             return viewerPath;

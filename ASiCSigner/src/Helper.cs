@@ -590,16 +590,15 @@ namespace ASiCSigner
                         + "rename one of them.");
         }
 
-        // The cap on the total size of the files put in one container.
-        private const long maxInputSize = 1024 * 1024 * 1024;
+        // Refuses files whose total size is above the cap of one container.
         internal static void CheckInputSize(IEnumerable<FileInfo> files)
         {
             long total = 0;
             foreach (FileInfo file in files)
                 total += file.Length;
-            if (total > maxInputSize)
+            if (total > Txt.MaxContainerInputSize)
                 throw new ArgumentException("The files are too large for one container: "
-                    + FormatSize(total) + " (the maximum is " + FormatSize(maxInputSize)
+                    + FormatSize(total) + " (the maximum is " + FormatSize(Txt.MaxContainerInputSize)
                     + "). Sign them in several containers.");
         }
 
