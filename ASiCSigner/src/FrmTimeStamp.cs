@@ -98,7 +98,7 @@ namespace ASiCSigner
                     if (string.IsNullOrEmpty(textBoxTimeStampServerPolicy.Text)) throw new Exception("Time Stamp Server Policy cannot be empty.");
                     try
                     {
-                        Org.BouncyCastle.Asn1.DerObjectIdentifier type = new Org.BouncyCastle.Asn1.DerObjectIdentifier(textBoxTimeStampServerPolicy.Text);
+                        new Org.BouncyCastle.Asn1.DerObjectIdentifier(textBoxTimeStampServerPolicy.Text);
                     }
                     catch (Exception e)
                     {
@@ -202,10 +202,10 @@ namespace ASiCSigner
             try
             {
                 // Defaults only refill the controls; nothing is written until OK succeeds.
-                if (MessageBox.Show("Are you sure you want to restore default values?", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+                if (MessageBox.Show("Are you sure you want to restore default values?", Txt.MsgBox.warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                 {
                     restoreDefaults();
-                    MessageBox.Show("Default values was loaded.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("Default values was loaded.", Txt.MsgBox.information, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             catch (Exception exception)
