@@ -24,14 +24,14 @@ namespace ASiCSigner
             this.buttonSelectPFXCertificate = new System.Windows.Forms.Button();
             this.textBoxPFXPassword = new System.Windows.Forms.TextBox();
             this.textBoxPFXFile = new System.Windows.Forms.TextBox();
-            this.buttonShowSigninigCertificatePFX = new System.Windows.Forms.Button();
+            this.buttonShowSigningCertificatePFX = new System.Windows.Forms.Button();
             this.groupBoxWindowsCertificateStore = new System.Windows.Forms.GroupBox();
             this.comboBoxCertificateStore = new System.Windows.Forms.ComboBox();
             this.label1 = new System.Windows.Forms.Label();
             this.buttonRefreshCertificates = new System.Windows.Forms.Button();
             this.comboBoxCertificates = new System.Windows.Forms.ComboBox();
             this.checkBoxSmartCardPIN = new System.Windows.Forms.CheckBox();
-            this.buttonShowSigninigCertificateStore = new System.Windows.Forms.Button();
+            this.buttonShowSigningCertificateStore = new System.Windows.Forms.Button();
             this.textBoxSmartCardPIN = new System.Windows.Forms.TextBox();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.buttonOK = new System.Windows.Forms.Button();
@@ -94,7 +94,7 @@ namespace ASiCSigner
             this.groupBoxPFXCertificate.Controls.Add(this.buttonSelectPFXCertificate);
             this.groupBoxPFXCertificate.Controls.Add(this.textBoxPFXPassword);
             this.groupBoxPFXCertificate.Controls.Add(this.textBoxPFXFile);
-            this.groupBoxPFXCertificate.Controls.Add(this.buttonShowSigninigCertificatePFX);
+            this.groupBoxPFXCertificate.Controls.Add(this.buttonShowSigningCertificatePFX);
             this.groupBoxPFXCertificate.Enabled = false;
             this.groupBoxPFXCertificate.Location = new System.Drawing.Point(17, 273);
             this.groupBoxPFXCertificate.Margin = new System.Windows.Forms.Padding(4);
@@ -147,17 +147,17 @@ namespace ASiCSigner
             this.textBoxPFXFile.TabIndex = 1;
             this.textBoxPFXFile.Leave += new System.EventHandler(this.textBoxPFX_Leave);
             // 
-            // buttonShowSigninigCertificatePFX
+            // buttonShowSigningCertificatePFX
             // 
-            this.buttonShowSigninigCertificatePFX.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.buttonShowSigninigCertificatePFX.Location = new System.Drawing.Point(411, 63);
-            this.buttonShowSigninigCertificatePFX.Margin = new System.Windows.Forms.Padding(4);
-            this.buttonShowSigninigCertificatePFX.Name = "buttonShowSigninigCertificatePFX";
-            this.buttonShowSigninigCertificatePFX.Size = new System.Drawing.Size(87, 28);
-            this.buttonShowSigninigCertificatePFX.TabIndex = 4;
-            this.buttonShowSigninigCertificatePFX.Text = "Details...";
-            this.buttonShowSigninigCertificatePFX.UseVisualStyleBackColor = true;
-            this.buttonShowSigninigCertificatePFX.Click += new System.EventHandler(this.buttonShowSigninigCertificate_Click);
+            this.buttonShowSigningCertificatePFX.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonShowSigningCertificatePFX.Location = new System.Drawing.Point(411, 63);
+            this.buttonShowSigningCertificatePFX.Margin = new System.Windows.Forms.Padding(4);
+            this.buttonShowSigningCertificatePFX.Name = "buttonShowSigningCertificatePFX";
+            this.buttonShowSigningCertificatePFX.Size = new System.Drawing.Size(87, 28);
+            this.buttonShowSigningCertificatePFX.TabIndex = 4;
+            this.buttonShowSigningCertificatePFX.Text = "Details...";
+            this.buttonShowSigningCertificatePFX.UseVisualStyleBackColor = true;
+            this.buttonShowSigningCertificatePFX.Click += new System.EventHandler(this.buttonShowSigningCertificate_Click);
             // 
             // groupBoxWindowsCertificateStore
             // 
@@ -166,7 +166,7 @@ namespace ASiCSigner
             this.groupBoxWindowsCertificateStore.Controls.Add(this.buttonRefreshCertificates);
             this.groupBoxWindowsCertificateStore.Controls.Add(this.comboBoxCertificates);
             this.groupBoxWindowsCertificateStore.Controls.Add(this.checkBoxSmartCardPIN);
-            this.groupBoxWindowsCertificateStore.Controls.Add(this.buttonShowSigninigCertificateStore);
+            this.groupBoxWindowsCertificateStore.Controls.Add(this.buttonShowSigningCertificateStore);
             this.groupBoxWindowsCertificateStore.Controls.Add(this.textBoxSmartCardPIN);
             this.groupBoxWindowsCertificateStore.Location = new System.Drawing.Point(17, 79);
             this.groupBoxWindowsCertificateStore.Margin = new System.Windows.Forms.Padding(4);
@@ -239,17 +239,17 @@ namespace ASiCSigner
             this.checkBoxSmartCardPIN.UseVisualStyleBackColor = true;
             this.checkBoxSmartCardPIN.CheckedChanged += new System.EventHandler(this.checkBoxInterfaceCheck_CheckedChanged);
             // 
-            // buttonShowSigninigCertificateStore
+            // buttonShowSigningCertificateStore
             // 
-            this.buttonShowSigninigCertificateStore.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.buttonShowSigninigCertificateStore.Location = new System.Drawing.Point(411, 66);
-            this.buttonShowSigninigCertificateStore.Margin = new System.Windows.Forms.Padding(4);
-            this.buttonShowSigninigCertificateStore.Name = "buttonShowSigninigCertificateStore";
-            this.buttonShowSigninigCertificateStore.Size = new System.Drawing.Size(87, 28);
-            this.buttonShowSigninigCertificateStore.TabIndex = 4;
-            this.buttonShowSigninigCertificateStore.Text = "Details...";
-            this.buttonShowSigninigCertificateStore.UseVisualStyleBackColor = true;
-            this.buttonShowSigninigCertificateStore.Click += new System.EventHandler(this.buttonShowSigninigCertificate_Click);
+            this.buttonShowSigningCertificateStore.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonShowSigningCertificateStore.Location = new System.Drawing.Point(411, 66);
+            this.buttonShowSigningCertificateStore.Margin = new System.Windows.Forms.Padding(4);
+            this.buttonShowSigningCertificateStore.Name = "buttonShowSigningCertificateStore";
+            this.buttonShowSigningCertificateStore.Size = new System.Drawing.Size(87, 28);
+            this.buttonShowSigningCertificateStore.TabIndex = 4;
+            this.buttonShowSigningCertificateStore.Text = "Details...";
+            this.buttonShowSigningCertificateStore.UseVisualStyleBackColor = true;
+            this.buttonShowSigningCertificateStore.Click += new System.EventHandler(this.buttonShowSigningCertificate_Click);
             // 
             // textBoxSmartCardPIN
             // 
@@ -429,7 +429,7 @@ namespace ASiCSigner
         private System.Windows.Forms.TextBox textBoxPFXFile;
         private System.Windows.Forms.GroupBox groupBoxWindowsCertificateStore;
         private System.Windows.Forms.ComboBox comboBoxCertificates;
-        private System.Windows.Forms.Button buttonShowSigninigCertificateStore;
+        private System.Windows.Forms.Button buttonShowSigningCertificateStore;
         private System.Windows.Forms.Button buttonCancel;
         private System.Windows.Forms.Button buttonOK;
         private System.Windows.Forms.Button buttonCreateCertificate;
@@ -439,7 +439,7 @@ namespace ASiCSigner
         private System.Windows.Forms.TextBox textBoxSmartCardPIN;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.Label labelCertificateInformation;
-        private System.Windows.Forms.Button buttonShowSigninigCertificatePFX;
+        private System.Windows.Forms.Button buttonShowSigningCertificatePFX;
         private System.Windows.Forms.Label labelRevocationData;
         private System.Windows.Forms.ComboBox comboBoxRevocationData;
         private System.Windows.Forms.Label label2;

@@ -441,7 +441,7 @@ namespace ASiCSigner
 
         }
 
-        private void buttonShowSigninigCertificate_Click(object sender, EventArgs e)
+        private void buttonShowSigningCertificate_Click(object sender, EventArgs e)
         {
             try
             {

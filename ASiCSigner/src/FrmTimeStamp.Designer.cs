@@ -34,7 +34,7 @@ namespace ASiCSigner
         /// </summary>
         private void InitializeComponent()
         {
-            this.comboBoxTimeStampHashAhlgorithm = new System.Windows.Forms.ComboBox();
+            this.comboBoxTimeStampHashAlgorithm = new System.Windows.Forms.ComboBox();
             this.label9 = new System.Windows.Forms.Label();
             this.checkBoxTimeStampUseNonce = new System.Windows.Forms.CheckBox();
             this.checkBoxTimeStampServerPolicy = new System.Windows.Forms.CheckBox();
@@ -53,19 +53,19 @@ namespace ASiCSigner
             this.groupBox1.SuspendLayout();
             this.SuspendLayout();
             // 
-            // comboBoxTimeStampHashAhlgorithm
+            // comboBoxTimeStampHashAlgorithm
             // 
-            this.comboBoxTimeStampHashAhlgorithm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxTimeStampHashAhlgorithm.FormattingEnabled = true;
-            this.comboBoxTimeStampHashAhlgorithm.Items.AddRange(new object[] {
+            this.comboBoxTimeStampHashAlgorithm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxTimeStampHashAlgorithm.FormattingEnabled = true;
+            this.comboBoxTimeStampHashAlgorithm.Items.AddRange(new object[] {
             "SHA256",
             "SHA384",
             "SHA512"});
-            this.comboBoxTimeStampHashAhlgorithm.Location = new System.Drawing.Point(240, 195);
-            this.comboBoxTimeStampHashAhlgorithm.Margin = new System.Windows.Forms.Padding(4);
-            this.comboBoxTimeStampHashAhlgorithm.Name = "comboBoxTimeStampHashAhlgorithm";
-            this.comboBoxTimeStampHashAhlgorithm.Size = new System.Drawing.Size(160, 24);
-            this.comboBoxTimeStampHashAhlgorithm.TabIndex = 11;
+            this.comboBoxTimeStampHashAlgorithm.Location = new System.Drawing.Point(240, 195);
+            this.comboBoxTimeStampHashAlgorithm.Margin = new System.Windows.Forms.Padding(4);
+            this.comboBoxTimeStampHashAlgorithm.Name = "comboBoxTimeStampHashAlgorithm";
+            this.comboBoxTimeStampHashAlgorithm.Size = new System.Drawing.Size(160, 24);
+            this.comboBoxTimeStampHashAlgorithm.TabIndex = 11;
             // 
             // label9
             // 
@@ -229,7 +229,7 @@ namespace ASiCSigner
             this.groupBox1.Controls.Add(this.textBoxTimeStampPassword);
             this.groupBox1.Controls.Add(this.label9);
             this.groupBox1.Controls.Add(this.labelTimeStampPassword);
-            this.groupBox1.Controls.Add(this.comboBoxTimeStampHashAhlgorithm);
+            this.groupBox1.Controls.Add(this.comboBoxTimeStampHashAlgorithm);
             this.groupBox1.Controls.Add(this.labelTimeStampUsername);
             this.groupBox1.Controls.Add(this.textBoxTimeStampServerPolicy);
             this.groupBox1.Controls.Add(this.textBoxTimeStampUserName);
@@ -269,7 +269,7 @@ namespace ASiCSigner
 
         #endregion
 
-        private ComboBox comboBoxTimeStampHashAhlgorithm;
+        private ComboBox comboBoxTimeStampHashAlgorithm;
         private Label label9;
         private CheckBox checkBoxTimeStampUseNonce;
         private CheckBox checkBoxTimeStampServerPolicy;

@@ -20,7 +20,7 @@ namespace ASiCSigner
             try
             {
                 comboBoxTimeStampServer.SelectedIndex = 0;
-                comboBoxTimeStampHashAhlgorithm.SelectedIndex = 0;
+                comboBoxTimeStampHashAlgorithm.SelectedIndex = 0;
                 
             }
             catch
@@ -64,7 +64,7 @@ namespace ASiCSigner
                 textBoxTimeStampServerPolicy.Clear();
 
                 checkBoxTimeStampUseNonce.Checked = true;
-                comboBoxTimeStampHashAhlgorithm.SelectedIndex = 0;
+                comboBoxTimeStampHashAlgorithm.SelectedIndex = 0;
             }
             catch
             {
@@ -131,7 +131,7 @@ namespace ASiCSigner
                 settings.TimeStampPolicy = textBoxTimeStampServerPolicy.Text;
                 settings.TimeStampUseNonce = checkBoxTimeStampUseNonce.Checked;
                 // The list is drop-down only, so the text is one of SHA256, SHA384 or SHA512.
-                settings.TimeStampHashAlgorithm = comboBoxTimeStampHashAhlgorithm.Text;
+                settings.TimeStampHashAlgorithm = comboBoxTimeStampHashAlgorithm.Text;
 
                 settings.SaveConfiguration();
             }
@@ -155,7 +155,7 @@ namespace ASiCSigner
                 checkBoxTimeStampServerPolicy.Checked = settings.TimeStampRequiresPolicy;
                 textBoxTimeStampServerPolicy.Text = settings.TimeStampPolicy;
                 checkBoxTimeStampUseNonce.Checked = settings.TimeStampUseNonce;
-                comboBoxTimeStampHashAhlgorithm.Text = settings.TimeStampHashAlgorithm;
+                comboBoxTimeStampHashAlgorithm.Text = settings.TimeStampHashAlgorithm;
 
                 // CheckedChanged fires only when the value changes, so the enabled state is synced
                 // explicitly after loading.
